@@ -23,8 +23,8 @@ namespace PythonTestApp
             request.AddHeader("Gesture", "False");
             // Execute does not throw on HTTP or network failure; callers must check the response
             // status and ErrorException.
-            IRestResponse response2 = client.Execute(request);
-            return response2;
+            IRestResponse response = client.Execute(request);
+            return response;
         }
 
         private static IRestResponse AnalyseVerificationImage(string device, string platform, string UserGesture, string ImageNo, byte[] img, string PythonGatesService)
@@ -41,8 +41,8 @@ namespace PythonTestApp
             // including null or "03", sends "False".
             if (ImageNo == "3") { request.AddHeader("Gesture", "True"); }
             else { request.AddHeader("Gesture", "False"); }
-            IRestResponse response2 = client.Execute(request);
-            return response2;
+            IRestResponse response = client.Execute(request);
+            return response;
         }
 
         private static IRestResponse AnalyseTwoImage(string device, string platform, string UserGesture, string ImageNo, string img1, string img2, string PythonGatesService)
@@ -59,8 +59,8 @@ namespace PythonTestApp
             request.AddParameter("undefined", "{\"Binary1\":\"" + img1 + "\",\"Binary2\":\"" + img2 + "\"}", ParameterType.RequestBody);
             if (ImageNo == "3") { request.AddHeader("Gesture", "True"); }
             else { request.AddHeader("Gesture", "False"); }
-            IRestResponse response2 = client.Execute(request);
-            return response2;
+            IRestResponse response = client.Execute(request);
+            return response;
         }
 
         private static IRestResponse AnalyseSingleImage11(string device, string platform, string UserGesture, string PythonGatesService)
@@ -74,8 +74,8 @@ namespace PythonTestApp
             request.AddHeader("GestureType", UserGesture);
             request.AddHeader("Content-Type", "application/octet-stream");
             request.AddHeader("Gesture", "False");
-            IRestResponse response2 = client.Execute(request);
-            return response2;
+            IRestResponse response = client.Execute(request);
+            return response;
         }
 
         /// <summary>
@@ -91,8 +91,8 @@ namespace PythonTestApp
             request.AddHeader("GestureType", UserGesture);
             request.AddHeader("Content-Type", "application/octet-stream");
             request.AddHeader("Gesture", "False");
-            IRestResponse response2 = client.Execute(request);
-            return response2;
+            IRestResponse response = client.Execute(request);
+            return response;
         }
     }
 }
