@@ -26,10 +26,10 @@ namespace PythonTestApp
                         Convert.ToBase64String(File.ReadAllBytes(args[6])), Convert.ToBase64String(File.ReadAllBytes(args[7])), args[0]);
                     break;
                 case "get":
-                    response = AnalyseSingleImage11(args[1], args[2], args[3], args[0]);
+                    response = AnalyseByGet(args[1], args[2], args[3], args[0]);
                     break;
                 case "empty":
-                    response = AnalyseSingleImage0(args[1], args[2], args[3], args[0]);
+                    response = AnalyseWithoutImage(args[1], args[2], args[3], args[0]);
                     break;
                 default:
                     WriteLine(Usage);

@@ -63,7 +63,7 @@ namespace PythonTestApp
             return response;
         }
 
-        private static IRestResponse AnalyseSingleImage11(string device, string platform, string UserGesture, string PythonGatesService)
+        private static IRestResponse AnalyseByGet(string device, string platform, string UserGesture, string PythonGatesService)
         {
             var client = new RestClient(PythonGatesService);
             // This GET carries no body, so the Content-Type header below describes nothing sent;
@@ -82,7 +82,7 @@ namespace PythonTestApp
         /// Same headers as AnalyseSingleImage but the POST has no body, so the service receives an
         /// empty request with Gesture set to "False".
         /// </summary>
-        private static IRestResponse AnalyseSingleImage0(string device, string platform, string UserGesture, string PythonGatesService)
+        private static IRestResponse AnalyseWithoutImage(string device, string platform, string UserGesture, string PythonGatesService)
         {
             var client = new RestClient(PythonGatesService);
             var request = new RestRequest(Method.POST);
